@@ -78,6 +78,8 @@ namespace eDrawings3DExperience
             Open = null;
             theData = new CSData();
             InitializeComponent();
+            // The preselected "Newest on Top" came before ResultsList existed; apply it now.
+            OnChangeSort(this, null);
         }
 
 
@@ -672,8 +674,11 @@ namespace eDrawings3DExperience
             iWrapper.GetProperty("_CS", ref cs);
 
             // The date and time are joined with a GMT suffix, so DateTime.Parse reads them as UTC
-            // and returns local time. If either part is missing or unreadable, Parse throws
-            // FormatException before the file is added, and the list and NodeCount stay unchanged.
+            // and returns local time. If either part is missing or unreadable, FormatException is
+            // thrown before the file is added, and the list and NodeCount stay unchanged. Parse
+            // alone would take a lone time as today and a lone date as midnight.
+            if (string.IsNullOrWhiteSpace(date) || string.IsNullOrWhiteSpace(time))
+                throw new FormatException("The document's date or time is missing.");
             string aggDateTime = date + " " + time + " " + "GMT";
             DateTime total = DateTime.Parse(aggDateTime);
 

@@ -39,34 +39,17 @@ namespace eDrawings3DExperience
 
         // These are the patterns to restrict our searches for documents
 
-        // SW eDrawings Assembly,SW Assembly Family,SW eDrawings Markup
-        private string AssemblyTypePattern = "SW eDrawings Assembly" + "," +
-                                                    "SW Assembly Family"
-                                                    + "," + "SW eDrawings Markup";
+        private string AssemblyTypePattern = "SW eDrawings Assembly,SW Assembly Family,SW eDrawings Markup";
 
-        // SW eDrawings Drawing,SW Drawing,ACAD Drawing,ACAD Assembly
-        private string DrawingTypePattern = "SW eDrawings Drawing" + "," +
-                                                    "SW Drawing"
-                                                    + "," + "ACAD Drawing" + "," + "ACAD Assembly";
+        private string DrawingTypePattern = "SW eDrawings Drawing,SW Drawing,ACAD Drawing,ACAD Assembly";
 
-        // SW eDrawings Part,SW Component Family
-        private string PartTypePattern = "SW eDrawings Part" + "," +
-                                                    "SW Component Family";
+        private string PartTypePattern = "SW eDrawings Part,SW Component Family";
 
-        // SW eDrawings Assembly,SW eDrawings Part,SW eDrawings Drawing,SW eDrawings Markup
-        private string eDrawingsFormats = "SW eDrawings Assembly" + "," +
-                                                    "SW eDrawings Part"
-                                                    + "," + "SW eDrawings Drawing"
-                                                    + "," + "SW eDrawings Markup";
+        private string eDrawingsFormats = "SW eDrawings Assembly,SW eDrawings Part,SW eDrawings Drawing,SW eDrawings Markup";
 
-        // SW Assembly Family,SW Component Family,SW Drawing
-        private string SolidworksFormats = "SW Assembly Family" + "," +
-                                                    "SW Component Family"
-                                                    + "," + "SW Drawing";
+        private string SolidworksFormats = "SW Assembly Family,SW Component Family,SW Drawing";
 
-        // ACAD Drawing,ACAD Assembly
-        private string DraftSightFormats = "ACAD Drawing" + "," +
-                                                    "ACAD Assembly";
+        private string DraftSightFormats = "ACAD Drawing,ACAD Assembly";
 
 
         // Here are additional data types we use internally to mapulate or facilitate the data in this dialog
@@ -679,7 +662,7 @@ namespace eDrawings3DExperience
             // alone would take a lone time as today and a lone date as midnight.
             if (string.IsNullOrWhiteSpace(date) || string.IsNullOrWhiteSpace(time))
                 throw new FormatException("The document's date or time is missing.");
-            string aggDateTime = date + " " + time + " " + "GMT";
+            string aggDateTime = date + " " + time + " GMT";
             DateTime total = DateTime.Parse(aggDateTime);
 
             // Pick the preview image, or a default icon for the file type.

@@ -233,22 +233,22 @@ namespace eDrawings3DExperience
                 // Sorting changes only the ListView's view; rootNodes keeps insertion order, which
                 // UpdateAllPreviews relies on. LMDT is used rather than the Date string because a
                 // DateTime orders by time, not by text.
-                ResultsList.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("LMDT", System.ComponentModel.ListSortDirection.Descending));
+                ResultsList.Items.SortDescriptions.Add(new SortDescription("LMDT", ListSortDirection.Descending));
             }
             else if (name == "sbOM") // "Newest on bottom"
             {
                 ResultsList.Items.SortDescriptions.Clear();
-                ResultsList.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("LMDT", System.ComponentModel.ListSortDirection.Ascending));
+                ResultsList.Items.SortDescriptions.Add(new SortDescription("LMDT", ListSortDirection.Ascending));
             }
             else if (name == "sbAN")  // "Name A-Z"
             {
                 ResultsList.Items.SortDescriptions.Clear();
-                ResultsList.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("Name", System.ComponentModel.ListSortDirection.Ascending));
+                ResultsList.Items.SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Ascending));
             }
             else if (name == "sbDN") // Name Z-A
             {
                 ResultsList.Items.SortDescriptions.Clear();
-                ResultsList.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("Name", System.ComponentModel.ListSortDirection.Descending));
+                ResultsList.Items.SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Descending));
             }
         }
 
@@ -338,13 +338,13 @@ namespace eDrawings3DExperience
             }
         }
 
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         private void OnPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
     }
@@ -563,13 +563,13 @@ namespace eDrawings3DExperience
             this.mDate = date.ToLocalTime().ToString();
             this.mDeleteHandler = iDelHandler;
         }
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         private void OnPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
     }
@@ -613,13 +613,13 @@ namespace eDrawings3DExperience
             }
         }
 
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         private void OnPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 

@@ -42,7 +42,7 @@ namespace eDrawings3DExperience
         {
             ThreeDExpEventArgs args = new ThreeDExpEventArgs(id.eSave);
             CollabSpaceInfo sel = cbbCSList.SelectedValue as CollabSpaceInfo;
-            args.Args = new System.Collections.ObjectModel.Collection<string>();
+            args.Args = new Collection<string>();
 
             // Arguments go by position: the space name, or an empty string when none is selected,
             // then the file name, then "new" only in save-as-new mode.

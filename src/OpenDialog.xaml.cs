@@ -85,10 +85,10 @@ namespace eDrawings3DExperience
             nArgs.Add(txt);
 
             // 2) CS to search over
-            CollabSpaceInfo tci = (CollabSpaceInfo)cbbCSList.SelectedValue;
+            CollabSpaceInfo space = (CollabSpaceInfo)cbbCSList.SelectedValue;
             // Relies on SetCollaborativeSpaces, which selects the first entry. With that entry
             // selected, the catch-all name is sent as the space.
-            nArgs.Add(tci.Name);
+            nArgs.Add(space.Name);
 
             // 3) The file format list selection
             string fileFormats = eDrawingsFormats + "," + SolidworksFormats + "," + DraftSightFormats;
@@ -121,15 +121,15 @@ namespace eDrawings3DExperience
 
             // The catch-all entry always sits at index 0, so it is the default selection. An empty
             // list leaves only this entry.
-            CollabSpaceInfo cis = new CollabSpaceInfo();
-            cis.Name = "All Collaborative Spaces";
-            CSColl.Add(cis);
+            CollabSpaceInfo allSpaces = new CollabSpaceInfo();
+            allSpaces.Name = "All Collaborative Spaces";
+            CSColl.Add(allSpaces);
 
             foreach (string s in list)
             {
-                CollabSpaceInfo tci = new CollabSpaceInfo();
-                tci.Name = s;
-                CSColl.Add(tci);
+                CollabSpaceInfo space = new CollabSpaceInfo();
+                space.Name = s;
+                CSColl.Add(space);
             }
 
             cbbCSList.ItemsSource = CSColl;
@@ -210,9 +210,9 @@ namespace eDrawings3DExperience
         }
 
         // Post search updates of thumbnail and sort as the user chooses column to sort over
-        public void UpdatePreviews(SWFileInfoWrapper[] liste)
+        public void UpdatePreviews(SWFileInfoWrapper[] wrappers)
         {
-            theData.UpdateAllPreviews(liste);
+            theData.UpdateAllPreviews(wrappers);
         }
 
         public void OnChangeSort(object sender, SelectionChangedEventArgs e)
@@ -663,17 +663,17 @@ namespace eDrawings3DExperience
             if (string.IsNullOrWhiteSpace(date) || string.IsNullOrWhiteSpace(time))
                 throw new FormatException("The document's date or time is missing.");
             string aggDateTime = date + " " + time + " GMT";
-            DateTime total = DateTime.Parse(aggDateTime);
+            DateTime lastModified = DateTime.Parse(aggDateTime);
 
             // Pick the preview image, or a default icon for the file type.
             SetPreviewImage(title, img, out imgpath);
 
             // now create a CSFile and add it to the list we pass to our UI for rendering
             // The last parameter is our delete event handler that is wired up in our CSFile data type
-            CSFile nf = new CSFile(name, modif, imgpath, total, null);
+            CSFile nf = new CSFile(name, modif, imgpath, lastModified, null);
             nf.BusId = iWrapper.GetProperty("oid");
             nf.CS = cs;
-            nf.LMDT = total;
+            nf.LMDT = lastModified;
             // NodeCount is read before the increment at the end, so indices run 0, 1, 2, ... in
             // arrival order and restart at 0 after Clear.
             nf.SearchListIndex = NodeCount;
@@ -736,18 +736,18 @@ namespace eDrawings3DExperience
         // We take a second set of wrappers back from the server that carry the thumbnails, if any can be found.
         // We match positionally, the original search with this update routine; the sort and the binding
         // handle the displayed order for us.
-        public void UpdateAllPreviews(SWFileInfoWrapper[] liste)
+        public void UpdateAllPreviews(SWFileInfoWrapper[] wrappers)
         {
-            // Matching is by position: entry i of liste updates rootNodes[i]. This holds only if
-            // liste comes in the same order as the Insert calls since the last Clear. liste must
+            // Matching is by position: entry i of wrappers updates rootNodes[i]. This holds only if
+            // wrappers come in the same order as the Insert calls since the last Clear. wrappers must
             // not be longer than rootNodes, or the index throws ArgumentOutOfRangeException.
-            for (int i = 0; i < liste.Length; i++)
+            for (int i = 0; i < wrappers.Length; i++)
             {
                 string title = null;
                 string preview = null;
                 string img = null;
 
-                liste[i].GetProperty("_PreviewURL");
+                wrappers[i].GetProperty("_PreviewURL");
 
                 // Only thumbnails that still show a default icon are replaced.
                 if (rootNodes[i].Thumbnail.Contains(@"\GraphicsResources\"))
@@ -756,8 +756,8 @@ namespace eDrawings3DExperience
                     // the GraphicsResources folder that SetPreviewImage builds into their path, so
                     // the two must stay in step. Title is read again so the fallback icon matches
                     // the file type when no preview arrives.
-                    liste[i].GetProperty("title", ref title);
-                    liste[i].GetProperty("_PreviewImageFile", ref preview);
+                    wrappers[i].GetProperty("title", ref title);
+                    wrappers[i].GetProperty("_PreviewImageFile", ref preview);
 
                     SetPreviewImage(title, preview, out img);
                     rootNodes[i].Thumbnail = img;

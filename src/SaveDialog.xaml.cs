@@ -22,9 +22,9 @@ namespace eDrawings3DExperience
 
             foreach (string s in list)
             {
-                CollabSpaceInfo tci = new CollabSpaceInfo();
-                tci.Name = s;
-                CSColl.Add(tci);
+                CollabSpaceInfo space = new CollabSpaceInfo();
+                space.Name = s;
+                CSColl.Add(space);
             }
 
             cbbCSList.ItemsSource = CSColl;

@@ -92,8 +92,7 @@ namespace eDrawings3DExperience
 
             // 3) The file format list selection
             string fileFormats = eDrawingsFormats + "," + SolidworksFormats + "," + DraftSightFormats;
-            int fltSelect = FormatList.SelectedIndex;
-            switch (fltSelect)
+            switch (FormatList.SelectedIndex)
             {
                 case 0: break;                        // Select a Format
                 case 1: fileFormats = eDrawingsFormats; break;
@@ -290,7 +289,7 @@ namespace eDrawings3DExperience
                 {
                     ResultsList.SelectedItem = fi;
 
-                    if (fi != null && fi.IsOKToDelete)
+                    if (fi.IsOKToDelete)
                     {
                         miDelete.IsEnabled = true;
                     }
